@@ -1,11 +1,9 @@
 using BepInEx;
 using UnityEngine;
 using UnityEngine.Rendering;
-using RoR2.Skills;
 using RoR2;
 using System.Reflection;
 using System;
-using BepInEx.Configuration;
 using System.Linq;
 using MonoMod.RuntimeDetour.HookGen;
 
