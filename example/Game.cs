@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -39,7 +40,7 @@ namespace Example
             ("CompleteUnknownEnding", "Characters.Mercenary"), ("RescueTreebot", "Characters.Treebot")
         };
 
-        public static readonly Language english = new Language("en", new System.Collections.Generic.Dictionary<string, string>
+        public static readonly Language english = new Language("en", new Dictionary<string, string>
         {
             ["SKIN_DEFAULT"] = "Default",
             ["SKIN_ALT"] = "Alternate",
