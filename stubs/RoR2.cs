@@ -17,8 +17,6 @@ namespace RoR2
 
     public enum TeamIndex
     {
-        None = -1,
-        Neutral,
         Player,
         Monster
     }

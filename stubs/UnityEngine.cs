@@ -100,11 +100,7 @@ namespace UnityEngine
         }
     }
 
-    public class Behaviour : Component
-    {
-    }
-
-    public class MonoBehaviour : Behaviour
+    public class MonoBehaviour : Component
     {
     }
 
@@ -200,8 +196,6 @@ namespace UnityEngine.Rendering
     public enum ShadowCastingMode
     {
         Off,
-        On,
-        TwoSided,
-        ShadowsOnly
+        On
     }
 }
